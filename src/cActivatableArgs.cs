@@ -1,0 +1,6 @@
+/// <summary>
+/// Passed to Activatable.Activate; carries nothing yet.
+/// </summary>
+public class cActivatableArgs
+{
+}
