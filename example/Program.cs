@@ -22,6 +22,8 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene("Menu");
+        // One frame builds the menu, the next runs its Awake and Start.
+        Frame();
         Frame();
         string t_Line;
         while (!Application.m_Quit && (t_Line = Console.ReadLine()) != null)
