@@ -90,6 +90,7 @@ public static class Scenes
         t_Control.m_GameOver = Hidden(Make("GameOver", t_Canvas));
         t_Control.m_GameOverScore = Label("FinalScore", t_Control.m_GameOver, "");
         t_Control.m_GlobalRank = Label("Rank", t_Control.m_GameOver, "");
+        t_InGame.m_Music = Make("Music", null).AddComponent<AudioSource>();
 
         t_Control.m_Camera = Make("Main Camera", null, -6, 3, 0);
         t_Control.m_MinTarget = Make("CameraNear", null, -6, 3, 0);
@@ -126,6 +127,7 @@ public static class Scenes
         t_Facebook.m_sTitle = "My run";
         t_Facebook.m_sDescription = "I scored {score} points. Can you beat it?";
         t_Facebook.m_iLength = 4;
+        Make("SwipeInput", null).AddComponent<SwipeInput>();
     }
 
     private static void Bones(GameObject a_Root)

@@ -98,13 +98,12 @@ public class FacebookMan : MonoBehaviour {
     }
 
     /// <summary>
-    /// The search ignores case, but Replace is case-sensitive. "{Score}" passes the check and is
-    /// returned unchanged.
+    /// Both the search and the replace ignore case, so "{Score}" is replaced too.
     /// </summary>
     private string InsertScore(string a_message, int a_score)
     {
         if (a_message.IndexOf("{score}", StringComparison.OrdinalIgnoreCase) >= 0)
-            return a_message.Replace("{score}", a_score.ToString());
+            return a_message.Replace("{score}", a_score.ToString(), StringComparison.OrdinalIgnoreCase);
 
         return a_message;
     }

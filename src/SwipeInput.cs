@@ -7,4 +7,29 @@ public class SwipeInput : MonoBehaviour {
 
 	bool m_bSwipe = false;
 	LevelController m_lController;
+
+	void Start () {
+		m_lController = FindObjectOfType<LevelController>();
+	}
+
+	void Update () {
+		float t_Height = Input.mousePosition.y / Screen.height;
+		if (Input.GetMouseButtonDown(0)) {
+			m_fStartPos = t_Height;
+			m_bSwipe = false;
+		}
+		// One swipe a touch: a rise jumps, a fall slides.
+		if (Input.GetMouseButton(0) && m_fStartPos != null && !m_bSwipe) {
+			if (t_Height - m_fStartPos > m_DistanceRequired) {
+				m_lController.DoJump();
+				m_bSwipe = true;
+			} else if (m_fStartPos - t_Height > m_DistanceRequired) {
+				m_lController.DoSlide();
+				m_bSwipe = true;
+			}
+		}
+		if (Input.GetMouseButtonUp(0)) {
+			m_fStartPos = null;
+		}
+	}
 }

@@ -4,10 +4,12 @@ using UnityEngine.SceneManagement;
 public class UI_InGame : MonoBehaviour {
 	public GameObject m_GameUI;
 	public GameObject m_PauseUI;
+	public AudioSource m_Music;
 
 	private string m_GameScene = string.Empty;
 
 	private bool m_IsPaused = false;
+	private bool m_MuteSFX = false;
 
 	void Start() {
 		// Captured at start so a restart reloads whichever scene is running.
@@ -58,9 +60,14 @@ public class UI_InGame : MonoBehaviour {
 	}
 
 	public void ToggleMuteSFX() {
-
+		m_MuteSFX = !m_MuteSFX;
+		foreach (AudioSource t_Source in FindObjectsOfType<AudioSource>()) {
+			if (t_Source != m_Music) {
+				t_Source.mute = m_MuteSFX;
+			}
+		}
 	}
 	public void ToggleMuteMusic() {
-
+		m_Music.mute = !m_Music.mute;
 	}
 }
