@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public float x;
         public float y;
-
-        public Vector2(float a_X, float a_Y) { x = a_X; y = a_Y; }
     }
 
     public struct Vector3
