@@ -44,15 +44,15 @@ namespace UnityEngine
         public static void Frame()
         {
             m_Frame++;
-            foreach (MonoBehaviour t_Behaviour in ActiveBehaviours())
+            foreach (MonoBehaviour t_Behaviour in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (!t_Behaviour.m_Awoken) { t_Behaviour.m_Awoken = true; Send(t_Behaviour, "Awake"); }
             }
-            foreach (MonoBehaviour t_Behaviour in ActiveBehaviours())
+            foreach (MonoBehaviour t_Behaviour in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (!t_Behaviour.m_Started) { t_Behaviour.m_Started = true; Send(t_Behaviour, "Start"); }
             }
-            foreach (MonoBehaviour t_Behaviour in ActiveBehaviours())
+            foreach (MonoBehaviour t_Behaviour in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (t_Behaviour.m_Started) { Send(t_Behaviour, "Update"); }
             }
@@ -74,16 +74,6 @@ namespace UnityEngine
                 m_Builders[t_Index]();
             }
             Input.EndFrame();
-        }
-
-        private static List<MonoBehaviour> ActiveBehaviours()
-        {
-            List<MonoBehaviour> t_Found = new List<MonoBehaviour>();
-            foreach (GameObject t_Object in m_Objects.ToArray())
-            {
-                if (t_Object.activeInHierarchy) { t_Found.AddRange(t_Object.GetComponents<MonoBehaviour>()); }
-            }
-            return t_Found;
         }
 
         /// <summary>
@@ -115,15 +105,11 @@ namespace UnityEngine
         /// </summary>
         private static void Triggers()
         {
-            List<Collider> t_Colliders = new List<Collider>();
-            foreach (GameObject t_Object in m_Objects)
-            {
-                if (t_Object.activeInHierarchy) { t_Colliders.AddRange(t_Object.GetComponents<Collider>()); }
-            }
+            Collider[] t_Colliders = Object.FindObjectsOfType<Collider>();
             HashSet<(Collider, Collider)> t_Touching = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < t_Colliders.Count; ++i)
+            for (int i = 0; i < t_Colliders.Length; ++i)
             {
-                for (int j = i + 1; j < t_Colliders.Count; ++j)
+                for (int j = i + 1; j < t_Colliders.Length; ++j)
                 {
                     Collider t_A = t_Colliders[i];
                     Collider t_B = t_Colliders[j];

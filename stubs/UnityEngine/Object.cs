@@ -79,15 +79,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type a_Type)
         {
-            foreach (GameObject t_Object in Engine.m_Objects.ToArray())
-            {
-                if (!t_Object.activeInHierarchy) { continue; }
-                foreach (Component t_Component in t_Object.m_Components)
-                {
-                    if (a_Type.IsInstanceOfType(t_Component)) { return t_Component; }
-                }
-            }
-            return null;
+            return Array.Find(FindObjectsOfType<Component>(), a_Type.IsInstanceOfType);
         }
 
         public static T FindObjectOfType<T>() where T : Object
