@@ -88,6 +88,7 @@ public class FacebookMan : MonoBehaviour {
         // CPU-side copy.
         tex.Apply();
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         var wwwForm = new WWWForm();
         string l_Message = InsertScore(m_sTitle, a_score);

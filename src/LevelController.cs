@@ -336,13 +336,12 @@ public class LevelController : MonoBehaviour
 						m_Animator.SetBool("LeftFootForward", true);
 					}
                 }
-                UpdateFeetButtons();
-
                 if (m_IgnoreNextStep)
                 {
                     m_IgnoreNextStep = false;
 
                 }
+                UpdateFeetButtons();
             }
 
             if (m_RightFoot)
@@ -362,13 +361,12 @@ public class LevelController : MonoBehaviour
 						m_Animator.SetBool("LeftFootForward", false);
 					}
                 }
-                UpdateFeetButtons();
-
                 if (m_IgnoreNextStep)
                 {
                     m_IgnoreNextStep = false;
 
                 }
+                UpdateFeetButtons();
             }
 
             if (m_DoJump)
@@ -436,6 +434,8 @@ public class LevelController : MonoBehaviour
 				m_RightFoot = false;
 
                 m_TargetSpeed = m_MinSpeed;
+                // The slowest intervals keep the Running block at m_MinSpeed until steps come in.
+                m_TapDeltas[0] = m_TapDeltas[1] = m_MinTapSpeed;
 				m_Action = eAction.Running;
                 m_TapDelta = 0.0f;
                 UpdateFeetButtons();
@@ -962,7 +962,7 @@ public class LevelController : MonoBehaviour
         m_AmountRemaining -= t_Biome.m_SegmentDistance[t_Index].m_LeadingEdge + (-t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge);
 
         // A biome without an end piece switches here once its span is used up.
-        if (m_AmountRemaining < 0.0f)
+        if (t_Biome.m_EndObject == null && m_AmountRemaining < 0.0f)
         {
             m_CurrentBiome = Random.Range(1, m_Biomes.Count);
             m_AmountRemaining = Random.Range(m_Biomes[m_CurrentBiome].m_MinimumSpan, m_Biomes[m_CurrentBiome].m_MaximumSpan);

@@ -44,12 +44,14 @@ public static class Play
         }
     }
 
+    private static int m_Steps = 0;
+
     /// <summary>
-    /// Alternates A and D every frame, the quickest steps there are.
+    /// Alternates A and D every frame, the quickest steps there are, going on from the last call.
     /// </summary>
     public static void Run(int a_Frames)
     {
-        for (int i = 0; i < a_Frames; ++i) { Frames(1, i % 2 == 0 ? KeyCode.A : KeyCode.D); }
+        for (int i = 0; i < a_Frames; ++i) { Frames(1, m_Steps++ % 2 == 0 ? KeyCode.A : KeyCode.D); }
     }
 
     public static string Output(Action a_Action)
