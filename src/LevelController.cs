@@ -670,8 +670,8 @@ public class LevelController : MonoBehaviour
                     m_HighScoreTriggered = true;
                     if (m_HighScorePassParticle != null)
                     {
-                        GameObject t_Foo = Instantiate(m_HighScorePassParticle);
-                        t_Foo.transform.position = m_Flagpole.transform.position + (Vector3.up * m_HighScoreParticleHeight);
+                        GameObject t_Particle = Instantiate(m_HighScorePassParticle);
+                        t_Particle.transform.position = m_Flagpole.transform.position + (Vector3.up * m_HighScoreParticleHeight);
                     }
                 }
             }
@@ -839,8 +839,8 @@ public class LevelController : MonoBehaviour
             m_GameOverScore.text = Score.ToString();
         }
 
-        GameObject t_Foo = Instantiate(m_Ragdoll);
-        Transform[] t_RagdollList = t_Foo.GetComponentsInChildren<Transform>();
+        GameObject t_Ragdoll = Instantiate(m_Ragdoll);
+        Transform[] t_RagdollList = t_Ragdoll.GetComponentsInChildren<Transform>();
         Transform[] t_PlayerList = m_Player.GetComponentsInChildren<Transform>();
         for (int ragdollIndex = 0; ragdollIndex < t_RagdollList.Length; ++ragdollIndex)
         {
@@ -855,7 +855,7 @@ public class LevelController : MonoBehaviour
             }
         }
 
-        Rigidbody t_Body = t_Foo.GetComponentInChildren<Rigidbody>();
+        Rigidbody t_Body = t_Ragdoll.GetComponentInChildren<Rigidbody>();
         if (t_Body != null)
         {
             // Only the first Rigidbody found is pushed, at three times the speed at death.
@@ -918,10 +918,10 @@ public class LevelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Places a section so its left edge sits at a_Positon, then charges its length to the biome's
+    /// Places a section so its left edge sits at a_Position, then charges its length to the biome's
     /// remaining span. A biome runs as start piece, segments, then end piece.
     /// </summary>
-    private void CreateSection(Vector3 a_Positon)
+    private void CreateSection(Vector3 a_Position)
     {
 		cBiome t_Biome = m_Biomes[m_CurrentBiome];
         GameObject t_Section = null;
@@ -932,7 +932,7 @@ public class LevelController : MonoBehaviour
             t_Section.transform.parent = m_SectionContainer.transform;
             // Shifting by minus the trailing edge lines up the left edge. With a trailing edge of
             // -3 and a position of 10, the object goes to 13.
-            t_Section.transform.localPosition = a_Positon + Vector3.right * -t_Biome.m_StartDistance.m_TrailingEdge;
+            t_Section.transform.localPosition = a_Position + Vector3.right * -t_Biome.m_StartDistance.m_TrailingEdge;
             m_Sections.Add(new cSection(t_Section, t_Biome.m_StartDistance.m_TrailingEdge, t_Biome.m_StartDistance.m_LeadingEdge));
             m_AmountRemaining -= t_Biome.m_StartDistance.m_LeadingEdge + (-t_Biome.m_StartDistance.m_TrailingEdge);
             return;
@@ -943,7 +943,7 @@ public class LevelController : MonoBehaviour
             m_SpawnedEnd = true;
             t_Section = Instantiate(t_Biome.m_EndObject);
             t_Section.transform.parent = m_SectionContainer.transform;
-            t_Section.transform.localPosition = a_Positon + Vector3.right * -t_Biome.m_EndDistance.m_TrailingEdge;
+            t_Section.transform.localPosition = a_Position + Vector3.right * -t_Biome.m_EndDistance.m_TrailingEdge;
             m_Sections.Add(new cSection(t_Section, t_Biome.m_EndDistance.m_TrailingEdge, t_Biome.m_EndDistance.m_LeadingEdge));
             // Biome 0 is the opening biome only. The integer Range excludes its upper bound, so
             // this picks from 1 to Count - 1 and needs at least two biomes.
@@ -957,7 +957,7 @@ public class LevelController : MonoBehaviour
         int t_Index = Random.Range(0, t_Biome.m_Segments.Count);
         t_Section = Instantiate(t_Biome.m_Segments[t_Index]);
         t_Section.transform.parent = m_SectionContainer.transform;
-        t_Section.transform.localPosition = a_Positon + Vector3.right * -t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge;
+        t_Section.transform.localPosition = a_Position + Vector3.right * -t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge;
         m_Sections.Add(new cSection(t_Section, t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge, t_Biome.m_SegmentDistance[t_Index].m_LeadingEdge));
         m_AmountRemaining -= t_Biome.m_SegmentDistance[t_Index].m_LeadingEdge + (-t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge);
 
@@ -1029,12 +1029,12 @@ public class LevelController : MonoBehaviour
             return;
         }
 
-        GameObject t_Foo = Instantiate(m_Biomes[m_CurrentBiome].m_Hurdles[Random.Range(0, m_Biomes[m_CurrentBiome].m_Hurdles.Count)]);
-        Hurdle t_Hurdle = t_Foo.GetComponent<Hurdle>();
-        t_Foo.transform.parent = m_SectionContainer.transform;
+        GameObject t_HurdleObject = Instantiate(m_Biomes[m_CurrentBiome].m_Hurdles[Random.Range(0, m_Biomes[m_CurrentBiome].m_Hurdles.Count)]);
+        Hurdle t_Hurdle = t_HurdleObject.GetComponent<Hurdle>();
+        t_HurdleObject.transform.parent = m_SectionContainer.transform;
         // The container stays at the origin, so local x is the distance ahead of the player. With
         // next = 120 and traveled = 100, the hurdle spawns at x = 20, one unit up.
-        t_Foo.transform.localPosition = (Vector3.right * (-m_DistanceTraveled + m_NextDistance)) + (Vector3.up);
+        t_HurdleObject.transform.localPosition = (Vector3.right * (-m_DistanceTraveled + m_NextDistance)) + (Vector3.up);
         m_Hurdles.Add(t_Hurdle);
 
         // Difficulty grows linearly with distance and Lerp clamps it at 1. At 0 the extra gap is
