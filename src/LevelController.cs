@@ -48,9 +48,9 @@ public class LevelController : MonoBehaviour
     private GameObject m_SectionContainer = null;
     private List<cSection> m_Sections = null;
 
-    [RangeAttribute(0, 150)] [Header("Sections")] public float m_LeadingDistance = 10.0f;
+    [Range(0, 150)] [Header("Sections")] public float m_LeadingDistance = 10.0f;
 
-    [RangeAttribute(0, 50)] public float m_TrailingDistance = 10.0f;
+    [Range(0, 50)] public float m_TrailingDistance = 10.0f;
 
     [Header("Hurdles")] public float m_ScorePerHurdle = 1000.0f;
     public float m_FirstHurdle = 20.0f;
@@ -934,11 +934,11 @@ public class LevelController : MonoBehaviour
             // -3 and a position of 10, the object goes to 13.
             t_Section.transform.localPosition = a_Position + Vector3.right * -t_Biome.m_StartDistance.m_TrailingEdge;
             m_Sections.Add(new cSection(t_Section, t_Biome.m_StartDistance.m_TrailingEdge, t_Biome.m_StartDistance.m_LeadingEdge));
-            m_AmountRemaining -= t_Biome.m_StartDistance.m_LeadingEdge + (-t_Biome.m_StartDistance.m_TrailingEdge);
+            m_AmountRemaining -= t_Biome.m_StartDistance.m_LeadingEdge - t_Biome.m_StartDistance.m_TrailingEdge;
             return;
         }
         // The end piece goes in once it no longer fits in what is left of the span.
-        if (t_Biome.m_EndObject != null && !m_SpawnedEnd && (t_Biome.m_EndDistance.m_LeadingEdge + (-t_Biome.m_EndDistance.m_TrailingEdge) > m_AmountRemaining))
+        if (t_Biome.m_EndObject != null && !m_SpawnedEnd && (t_Biome.m_EndDistance.m_LeadingEdge - t_Biome.m_EndDistance.m_TrailingEdge > m_AmountRemaining))
         {
             m_SpawnedEnd = true;
             t_Section = Instantiate(t_Biome.m_EndObject);
@@ -959,7 +959,7 @@ public class LevelController : MonoBehaviour
         t_Section.transform.parent = m_SectionContainer.transform;
         t_Section.transform.localPosition = a_Position + Vector3.right * -t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge;
         m_Sections.Add(new cSection(t_Section, t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge, t_Biome.m_SegmentDistance[t_Index].m_LeadingEdge));
-        m_AmountRemaining -= t_Biome.m_SegmentDistance[t_Index].m_LeadingEdge + (-t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge);
+        m_AmountRemaining -= t_Biome.m_SegmentDistance[t_Index].m_LeadingEdge - t_Biome.m_SegmentDistance[t_Index].m_TrailingEdge;
 
         // A biome without an end piece switches here once its span is used up.
         if (t_Biome.m_EndObject == null && m_AmountRemaining < 0.0f)
@@ -1034,7 +1034,7 @@ public class LevelController : MonoBehaviour
         t_HurdleObject.transform.parent = m_SectionContainer.transform;
         // The container stays at the origin, so local x is the distance ahead of the player. With
         // next = 120 and traveled = 100, the hurdle spawns at x = 20, one unit up.
-        t_HurdleObject.transform.localPosition = (Vector3.right * (-m_DistanceTraveled + m_NextDistance)) + (Vector3.up);
+        t_HurdleObject.transform.localPosition = Vector3.right * (m_NextDistance - m_DistanceTraveled) + Vector3.up;
         m_Hurdles.Add(t_Hurdle);
 
         // Difficulty grows linearly with distance and Lerp clamps it at 1. At 0 the extra gap is
