@@ -170,7 +170,7 @@ public class FacebookMan : MonoBehaviour {
         if (FB.IsLoggedIn)
         {
             // AccessToken class will have session details
-            var aToken = Facebook.Unity.AccessToken.CurrentAccessToken;
+            var aToken = AccessToken.CurrentAccessToken;
             // Print current access token's User ID
             Debug.Log("Login successful: " + aToken.UserId);
             // Print current access token's granted permissions
