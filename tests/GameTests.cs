@@ -135,7 +135,9 @@ public class GameTests
         Object.DestroyImmediate(t_Level.m_Player.GetComponent<BoxCollider>());
         List<float> t_Early = HurdleGaps(t_Level, 400);
         Assert.NotEmpty(t_Early);
-        Assert.All(t_Early, a_Gap => Assert.InRange(a_Gap, 14, 64));
+        // The floor shrinks as the run goes on, so the distance reached gives the lowest one.
+        float t_Floor = 4 + Mathf.Lerp(10, 1, t_Level.m_DistanceTraveled / 3000);
+        Assert.All(t_Early, a_Gap => Assert.InRange(a_Gap, t_Floor, 64));
         Assert.True(t_Level.m_HurdlesJumped > 0);
 
         t_Level = Play.Game(true);
